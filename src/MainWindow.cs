@@ -20,6 +20,7 @@ using System.IO;
 		private Timer removeTopMostTimer;
 		private string filePath;
 		private Timer saveTimer;
+		private bool saveFailed;
 		private Timer sliderTimer;
 		private Timer autoSeekTimer;
 		private Dictionary<int, string> _bassPlugins;
@@ -168,9 +169,17 @@ using System.IO;
 			{
 				string text = (string)mainText.Dispatcher.Invoke((System.Func<string>)(() => mainText.Text));
 				File.WriteAllText(filePath, text);
+				saveFailed = false;
 			}
-			catch
-			{ }
+			catch (Exception err)
+			{
+				// tell the user once, not on every tick, until a save succeeds again
+				if (!saveFailed)
+				{
+					saveFailed = true;
+					MessageBox.Show(err.ToString(), "Nem lehet elmenteni a fájlt!");
+				}
+			}
 		}
 
 		private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
