@@ -340,7 +340,9 @@ using System.IO;
 
 		private void FontSizeDown()
 		{
-			this.mainText.FontSize -= 2;
+			// a font size of 0 or less makes WPF throw
+			if (this.mainText.FontSize > 2)
+				this.mainText.FontSize -= 2;
 		}
 
 		private void FontSizeUp()
