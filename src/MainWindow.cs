@@ -61,7 +61,7 @@ using System.IO;
 				int i = 1;
 				while (File.Exists(Path.Combine(p, string.Format("Transcript_backup{0:00}.txt", i))))
 					i++;
-				File.Move(this.filePath, Path.Combine(p, Path.Combine(p, string.Format("Transcript_backup{0:00}.txt", i))));
+				File.Move(this.filePath, Path.Combine(p, string.Format("Transcript_backup{0:00}.txt", i)));
 			}
 		}
 
