@@ -167,7 +167,7 @@ using System.IO;
 		{
 			try
 			{
-				string text = (string)mainText.Dispatcher.Invoke((System.Func<string>)(() => mainText.Text));
+				string text = mainText.Dispatcher.Invoke(() => mainText.Text);
 				File.WriteAllText(filePath, text);
 				saveFailed = false;
 			}
@@ -204,7 +204,7 @@ using System.IO;
 				{
 					var c2 = this.mainText.Text[this.mainText.SelectionStart - 2];
 					// check for capitalization after sentence end
-					if ((e.Text.Length == 1) && char.IsLetter(e.Text[0]) && ((new System.Collections.Generic.List<char>(sentenceEnd)).Contains(c2)))
+					if ((e.Text.Length == 1) && char.IsLetter(e.Text[0]) && sentenceEnd.Contains(c2))
 						handled = true;
 				}
 				else if (c == '\n')
@@ -456,11 +456,11 @@ using System.IO;
 
 			Bass.BASS_ChannelPause(this.bassStream);
 			Thread.Sleep(SecondsToIntMillisec(this.settings.PauseBetweenSlices));
-			if ((bool)this.Dispatcher.Invoke(new System.Func<bool>(() => this.PlayPauseButton.IsChecked == false)))
+			if (this.Dispatcher.Invoke(() => this.PlayPauseButton.IsChecked == false))
 			{
 				Bass.BASS_ChannelPlay(this.bassStream, false);
 				BassSeekRelative(-this.settings.OverlapSlices);
-				if ((bool)this.Dispatcher.Invoke(new System.Func<bool>(() => this.AutoSeekButton.IsChecked == true)))
+				if (this.Dispatcher.Invoke(() => this.AutoSeekButton.IsChecked == true))
 					ResetAutoSeekTimer();
 			}
 		}
@@ -654,7 +654,7 @@ using System.IO;
 			double overlapSize = (double)values[2];
 			double diff = total - overlapSize;
 			if (diff > 0)
-				return string.Format("{0:N2}x", (total / diff) * (1.0d + (((double)sliceLength) / total)));
+				return string.Format("{0:N2}x", (total / diff) * (1.0d + (sliceLength / total)));
 			else
 				return "∞x";
 		}
