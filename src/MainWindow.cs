@@ -650,11 +650,11 @@ using System.IO;
 		public object Convert(object[] values, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			double total = (double)values[0];
-			double sliceLength = (double)values[1];
+			double pauseBetweenSlices = (double)values[1];
 			double overlapSize = (double)values[2];
 			double diff = total - overlapSize;
 			if (diff > 0)
-				return string.Format("{0:N2}x", (total / diff) * (1.0d + (sliceLength / total)));
+				return string.Format("{0:N2}x", (total / diff) * (1.0d + (pauseBetweenSlices / total)));
 			else
 				return "∞x";
 		}
